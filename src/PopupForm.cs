@@ -88,7 +88,7 @@ internal sealed class PopupForm : Form
         DoubleBuffered = true;
         this.AutoScaleMode = AutoScaleMode.None;
 
-        var textSize = Math.Clamp(AppSettings.Current.PopupTextSize, 8, 48);
+        var textSize = Math.Max(8, Math.Min(48, AppSettings.Current.PopupTextSize));
         // Clamped to 8–48 points so a corrupt or extreme setting cannot give an unreadable or huge
         // popup. The header and detail fonts follow as fractions of this size but never drop below
         // 9 points.
@@ -1216,7 +1216,7 @@ internal sealed class PopupForm : Form
 
         // Positive deltas scroll up. One notch of 120 moves the content by 40 px, clamped between
         // 0 and maxOffset.
-        scrollOffset = Math.Clamp(scrollOffset - (wheelDelta / 3), 0, maxOffset);
+        scrollOffset = Math.Max(0, Math.Min(maxOffset, scrollOffset - (wheelDelta / 3)));
         Invalidate();
     }
 }
