@@ -49,4 +49,108 @@ public class AppTests
         app.WaitForUi(() => !Application.OpenForms.OfType<PopupForm>().Any());
         app.Ui(window.Close);
     }
+
+    [Fact]
+    public void The_popup_copies_stars_speaks_scrolls_and_closes_on_a_click_outside()
+    {
+        using var google = new FakeGoogle(_ => FakeGoogle.Wav(4));
+        var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        AppSettings.Current = new AppSettings { ServiceBaseUrl = google.BaseUrl, SaveTranslations = true, VocabularyFolder = folder };
+        var translation = string.Join("\n", Enumerable.Range(1, 30).Select(i => "línea " + i));
+        PopupForm.ShowResult(new TranslationResult("house", translation, new[] { new DictionaryEntry("noun", new[] { "casa" }) }, null, "en", "es"), new Point(300, 200));
+        app.WaitForUi(() => Application.OpenForms.OfType<PopupForm>().Any(p => p.Visible));
+        var popup = app.Open<PopupForm>().Single();
+        Point At(string rect) => app.Ui(() =>
+        {
+            var r = RunningApp.Private<Rectangle>(popup, rect);
+            return popup.PointToScreen(new Point(r.X + r.Width / 2, r.Y + r.Height / 2));
+        });
+
+        RunningApp.ClickAt(At("copyRect"));
+        Assert.Equal(translation, app.Ui(Clipboard.GetText));
+
+        RunningApp.ClickAt(At("starRect"));
+        Assert.True(VocabularyStore.IsSaved("house", "en", "es"));
+        RunningApp.ClickAt(At("starRect"));
+        Assert.False(VocabularyStore.IsSaved("house", "en", "es"));
+
+        RunningApp.ClickAt(At("speakerSrcRect"));
+        RunningApp.WaitFor(() => google.Requests.Count == 1);
+        Assert.StartsWith("/translate_tts?ie=UTF-8&client=tw-ob&tl=en&q=house", google.Requests[0]);
+        Assert.Equal("Source", app.Ui(() => RunningApp.Private<object>(popup, "playing").ToString()));
+        RunningApp.ClickAt(At("speakerSrcRect"));
+        app.WaitForUi(() => RunningApp.Private<object>(popup, "playing").ToString() == "None");
+
+        RunningApp.Xdotool("click 5");
+        Assert.True(app.Ui(() => RunningApp.Private<int>(popup, "scrollOffset")) > 0);
+        Assert.True(app.Ui(() => popup.Visible));
+        RunningApp.ClickAt(new Point(1200, 750));
+        app.WaitForUi(() => popup.IsDisposed);
+    }
+
+    [Fact]
+    public void Settings_save_every_value_relabel_at_once_and_cancel_discards()
+    {
+        var settingsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SideTranslate", "settings.json");
+        AppSettings.Current = new AppSettings();
+        app.Ui(SettingsForm.ShowSettings);
+        var window = app.Open<SettingsForm>().Single();
+        T Control<T>(string name) => RunningApp.Private<T>(window, name);
+
+        app.Ui(() =>
+        {
+            Control<ComboBox>("uiLanguageBox").SelectedIndex = Array.IndexOf(Localization.UiLanguageCodes, "ja");
+            Control<ComboBox>("targetBox").SelectedIndex = Array.IndexOf(Localization.UiLanguageCodes, "fr");
+            Control<NumericUpDown>("textSizeBox").Value = 24;
+            Control<RadioButton>("darkButton").Checked = true;
+            Control<CheckBox>("candidatesBox").Checked = false;
+            Control<CheckBox>("runAtStartupBox").Checked = true;
+            Control<TextBox>("folderBox").Text = "/tmp/words";
+            Control<Button>("saveButton").PerformClick();
+        });
+        var saved = File.ReadAllText(settingsFile);
+        using var run = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
+
+        Assert.Contains("\"UiLanguage\": \"ja\"", saved);
+        Assert.Contains("\"TargetLanguage\": \"fr\"", saved);
+        Assert.Contains("\"PopupTextSize\": 24", saved);
+        Assert.Contains("\"DarkTheme\": true", saved);
+        Assert.Contains("\"ShowCandidates\": false", saved);
+        Assert.Contains("\"VocabularyFolder\": \"/tmp/words\"", saved);
+        Assert.EndsWith("\" --silent", (string)run!.GetValue("SideTranslate"));
+        Assert.Equal("Side Translate — 設定", app.Ui(() => window.Text));
+        Assert.Equal("UI 言語", app.Ui(() => Control<Label>("uiLanguageLabel").Text));
+        Assert.True(Theme.IsDark);
+
+        app.Ui(() =>
+        {
+            Control<CheckBox>("runAtStartupBox").Checked = false;
+            Control<Button>("saveButton").PerformClick();
+            Control<NumericUpDown>("textSizeBox").Value = 30;
+            Control<Button>("cancelButton").PerformClick();
+        });
+
+        Assert.Null(run.GetValue("SideTranslate"));
+        Assert.Equal(24, AppSettings.Current.PopupTextSize);
+        Assert.True(window.IsDisposed);
+    }
+
+    [Fact]
+    public void The_show_settings_signal_opens_the_one_settings_window()
+    {
+        foreach (var window in app.Open<SettingsForm>())
+        {
+            app.Ui(window.Close);
+        }
+
+        using (var signal = EventWaitHandle.OpenExisting("Local\\SideTranslate.ShowSettings"))
+        {
+            signal.Set();
+            app.WaitForUi(() => Application.OpenForms.OfType<SettingsForm>().Any());
+            signal.Set();
+        }
+
+        Thread.Sleep(500);
+        Assert.Single(app.Open<SettingsForm>());
+    }
 }

@@ -3,47 +3,41 @@ using System.Diagnostics;
 namespace SideTranslate.Tests;
 
 /// <summary>
-/// The program as Program.Main runs it: Form1 under Application.Run on its own UI thread, for all
+/// The program started through its entry point, Program.Main, on a UI thread of its own, for all
 /// the tests of the "app" collection. Mouse input goes through xdotool to the X server, where the
 /// stand-in's hook picks it up as the user's would be.
 /// </summary>
 public sealed class RunningApp : IDisposable
 {
-    private readonly Form1 main;
+    private readonly Form main;
 
     public RunningApp()
     {
-        var created = new ManualResetEventSlim();
-        Form1? form = null;
-        var thread = new Thread(() =>
-        {
-            ApplicationConfiguration.Initialize();
-            form = new Form1();
-            created.Set();
-            Application.Run(form);
-        });
+        var thread = new Thread(() => typeof(Program).Assembly.EntryPoint!.Invoke(null, new object[] { new string[0] }));
         thread.SetApartmentState(ApartmentState.STA);
         thread.IsBackground = true;
         thread.Start();
-        created.Wait();
-        main = form!;
-        WaitFor(() => main.IsHandleCreated && Application.OpenForms.Count > 0);
-        SettingsOpenedAtStart = Open<SettingsForm>().Length == 1 || WaitedFor(() => Open<SettingsForm>().Length == 1);
+        WaitFor(() => Application.OpenForms.Count > 0 && Application.OpenForms[0].IsHandleCreated);
+        main = Application.OpenForms[0];
+        SettingsOpenedAtStart = WaitedFor(() => Open<SettingsForm>().Length == 1);
     }
 
     public bool SettingsOpenedAtStart { get; }
 
     private static bool WaitedFor(Func<bool> condition)
     {
-        Thread.Sleep(2000);
-        return condition();
+        try
+        {
+            WaitFor(condition);
+            return true;
+        }
+        catch (Xunit.Sdk.XunitException)
+        {
+            return false;
+        }
     }
 
-    public T Ui<T>(Func<T> action)
-    {
-        WaitFor(() => main.IsHandleCreated);
-        return (T)main.Invoke(action);
-    }
+    public T Ui<T>(Func<T> action) => (T)main.Invoke(action);
 
     public void Ui(Action action) => Ui(() =>
     {
