@@ -145,7 +145,14 @@ internal sealed class PopupForm : Form
                 }
                 break;
             case 0x0085: // WM_NCPAINT — no frame to paint
-                return;
+                // Mono counts a frame paint as done only in its default handler, and until then
+                // never repaints the client area; there the default handler has no frame to draw either.
+                if (Type.GetType("Mono.Runtime") is null)
+                {
+                    return;
+                }
+
+                break;
             case 0x0086: // WM_NCACTIVATE — accept without drawing an active frame
                 // Returning 1 without painting lets activation changes go ahead without the OS
                 // drawing an active caption or frame.

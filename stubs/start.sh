@@ -8,7 +8,7 @@ port=${GOOGLE_STANDIN_PORT:-8765}
 trap 'kill $(jobs -p) 2>/dev/null || true' EXIT
 
 bash "$root/stubs/win32/build.sh"
-dotnet build "$root/src" -nologo -v quiet
+dotnet build "$root/src" -nologo -v quiet -clp:ErrorsOnly
 if [ -z "${DISPLAY:-}" ]; then
     export DISPLAY=:99
     Xvfb :99 -screen 0 1280x800x24 &
