@@ -95,7 +95,7 @@ internal sealed class SettingsForm : Form
         CancelButton = cancelButton;
 
         ApplyTexts();
-        LoadValues();
+        LoadValues(AppSettings.Current);
         ClientSize = new Size(table.Width + 24, table.Height + 24);
     }
 
@@ -124,9 +124,8 @@ internal sealed class SettingsForm : Form
         base.OnFormClosed(e);
     }
 
-    private void LoadValues()
+    private void LoadValues(AppSettings settings)
     {
-        var settings = AppSettings.Current;
         uiLanguageBox.SelectedIndex = IndexOfCode(settings.UiLanguage);
         targetBox.SelectedIndex = IndexOfCode(settings.TargetLanguage);
         secondBox.SelectedIndex = IndexOfCode(settings.SecondLanguage);
@@ -216,8 +215,9 @@ internal sealed class SettingsForm : Form
             return;
         }
 
-        AppSettings.Current = new AppSettings();
-        LoadValues();
+        // Only what the window shows goes back to its default; the service address and the
+        // popup size cap are not the window's to reset.
+        LoadValues(new AppSettings());
         runAtStartupBox.Checked = false;
         SaveAndApply();
     }

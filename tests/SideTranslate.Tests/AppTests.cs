@@ -153,4 +153,28 @@ public class AppTests
         Thread.Sleep(500);
         Assert.Single(app.Open<SettingsForm>());
     }
+
+    [Fact]
+    public void Reset_asks_then_restores_the_window_defaults_and_exit_answered_no_keeps_running()
+    {
+        AppSettings.Current = new AppSettings { ServiceBaseUrl = "http://127.0.0.1:1", TargetLanguage = "fr", PopupTextSize = 30, PopupWidth = 700 };
+        app.Ui(SettingsForm.ShowSettings);
+        var window = app.Open<SettingsForm>().Single();
+        void Answer(string button, string answer)
+        {
+            app.Ui(() => window.BeginInvoke(new Action(RunningApp.Private<Button>(window, button).PerformClick)));
+            app.WaitForUi(() => Application.OpenForms.OfType<Form>().Any(f => f.Controls.OfType<Button>().Any(b => b.Text == answer)));
+            app.Ui(() => Application.OpenForms.OfType<Form>().SelectMany(f => f.Controls.OfType<Button>()).First(b => b.Text == answer).PerformClick());
+            Thread.Sleep(300);
+        }
+
+        Answer("resetButton", "Yes");
+        Answer("exitButton", "No");
+
+        Assert.Equal(("zh-TW", 14), (AppSettings.Current.TargetLanguage, AppSettings.Current.PopupTextSize));
+        Assert.Equal(("http://127.0.0.1:1", 700), (AppSettings.Current.ServiceBaseUrl, AppSettings.Current.PopupWidth));
+        Assert.False(window.IsDisposed);
+        Assert.True(app.Ui(() => Application.OpenForms[0] is Form1));
+        app.Ui(window.Close);
+    }
 }
