@@ -41,7 +41,7 @@ internal sealed class Form1 : Form
         trayIcon.DoubleClick += (_, _) => SettingsForm.ShowSettings();
         watcher = new SelectionWatcher(this);
         // Mono ends Application.Run without closing a hidden form, so the clean-up hangs on the
-        // application's exit rather than on FormClosed. The hook's thread would keep the process alive.
+        // application's exit rather than on FormClosed.
         Application.ApplicationExit += (_, _) =>
         {
             watcher.Stop();

@@ -15,7 +15,6 @@
 #include <X11/extensions/XInput2.h>
 #include <X11/extensions/XTest.h>
 #include <X11/keysym.h>
-#include <poll.h>
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -54,22 +53,30 @@ static void call_hooks(uintptr_t message, int x, int y, int wheel)
     }
 }
 
-static int hook_count(void)
+typedef struct
 {
-    int count = 0;
-    pthread_mutex_lock(&hook_lock);
-    for (int i = 0; i < MAX_HOOKS; i++)
-    {
-        count += hooks[i] != NULL;
-    }
+    uintptr_t message;
+    int x, y, wheel;
+} MouseEvent;
 
-    if (count == 0)
-    {
-        event_thread_started = 0;
-    }
+static void *call_hooks_thread(void *event)
+{
+    MouseEvent *e = event;
+    call_hooks(e->message, e->x, e->y, e->wheel);
+    return NULL;
+}
 
-    pthread_mutex_unlock(&hook_lock);
-    return count;
+/* Each event's callbacks run on a thread of their own that ends with them. Mono attaches a thread
+   to the runtime when it first calls managed code and waits for it when the program ends; a
+   short-lived thread leaves nothing behind, as a Windows hook never keeps a program alive. */
+static void deliver(uintptr_t message, int x, int y, int wheel)
+{
+    MouseEvent event = { message, x, y, wheel };
+    pthread_t thread;
+    if (pthread_create(&thread, NULL, call_hooks_thread, &event) == 0)
+    {
+        pthread_join(thread, NULL);
+    }
 }
 
 static void *watch_buttons(void *unused)
@@ -92,16 +99,8 @@ static void *watch_buttons(void *unused)
     XISelectEvents(display, root, &mask, 1);
     XSync(display, False);
 
-    /* The thread ends once the last hook is gone, so that nothing keeps the process alive. */
-    struct pollfd wait_for_x = { ConnectionNumber(display), POLLIN, 0 };
-    while (hook_count() > 0)
+    for (;;)
     {
-        if (!XPending(display))
-        {
-            poll(&wait_for_x, 1, 200);
-            continue;
-        }
-
         XEvent ev;
         XNextEvent(display, &ev);
         if (ev.xcookie.type != GenericEvent || ev.xcookie.extension != opcode || !XGetEventData(display, &ev.xcookie))
@@ -122,16 +121,13 @@ static void *watch_buttons(void *unused)
         XQueryPointer(display, root, &r, &child, &x, &y, &wx, &wy, &buttons);
         switch (button)
         {
-            case 1: call_hooks(press ? 0x0201 : 0x0202, x, y, 0); break;  /* WM_LBUTTONDOWN / UP */
-            case 2: if (press) call_hooks(0x0207, x, y, 0); break;        /* WM_MBUTTONDOWN */
-            case 3: if (press) call_hooks(0x0204, x, y, 0); break;        /* WM_RBUTTONDOWN */
-            case 4: if (press) call_hooks(0x020A, x, y, 120); break;      /* WM_MOUSEWHEEL up */
-            case 5: if (press) call_hooks(0x020A, x, y, -120); break;     /* WM_MOUSEWHEEL down */
+            case 1: deliver(press ? 0x0201 : 0x0202, x, y, 0); break;  /* WM_LBUTTONDOWN / UP */
+            case 2: if (press) deliver(0x0207, x, y, 0); break;        /* WM_MBUTTONDOWN */
+            case 3: if (press) deliver(0x0204, x, y, 0); break;        /* WM_RBUTTONDOWN */
+            case 4: if (press) deliver(0x020A, x, y, 120); break;      /* WM_MOUSEWHEEL up */
+            case 5: if (press) deliver(0x020A, x, y, -120); break;     /* WM_MOUSEWHEEL down */
         }
     }
-
-    XCloseDisplay(display);
-    return NULL;
 }
 
 /* ---- user32: hooks ---- */
@@ -159,10 +155,6 @@ void *SetWindowsHookExA(int id, HookProc proc, void *module, uint32_t thread)
     if (slot >= 0 && !event_thread_started)
     {
         event_thread_started = pthread_create(&event_thread, NULL, watch_buttons, NULL) == 0;
-        if (event_thread_started)
-        {
-            pthread_detach(event_thread);
-        }
     }
 
     pthread_mutex_unlock(&hook_lock);
