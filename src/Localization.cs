@@ -211,8 +211,8 @@ static class Localization
             ["Confirm.Exit"] = "Exit Side Translate completely?",
             ["Confirm.Reset"] = "Reset all settings to defaults?",
             ["Title.Exit"] = "Exit", ["Title.Reset"] = "Reset Settings",
-            ["TrayMenu.Settings"] = "Settings", ["TrayMenu.Exit"] = "Exit",
-            ["TrayMenu.RestartAsStandard"] = "Restart as standard user"
+            ["TrayMenu.RestartAsStandard"] = "Restart as standard user",
+            ["TrayMenu.Settings"] = "Settings", ["TrayMenu.Exit"] = "Exit"
         },
         ["ja"] = new() {
             ["Settings.Title"] = "Side Translate — 設定",
