@@ -30,8 +30,8 @@ internal sealed class GoogleTranslationProvider
     public async Task<TranslationResult> TranslateAsync(string text)
     {
         var settings = AppSettings.Current;
-        using var response = await RequestAsync(text, settings.TargetLanguage);
-        var json = response.RootElement;
+        using var answer = await RequestAsync(text, settings.TargetLanguage);
+        var json = answer.RootElement;
         var detected = json.TryGetProperty("src", out var src) ? src.GetString() : null;
         var target = settings.TargetLanguage;
         // Text already in the target language is of no use translated into itself.
