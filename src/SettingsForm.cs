@@ -96,7 +96,6 @@ internal sealed class SettingsForm : Form
 
         ApplyTexts();
         LoadValues(AppSettings.Current);
-        ClientSize = new Size(table.Width + 24, table.Height + 24);
     }
 
     public static void ShowSettings()
@@ -173,6 +172,9 @@ internal sealed class SettingsForm : Form
         FillLanguages(uiLanguageBox, Localization.GetLanguageName);
         FillLanguages(targetBox, Localization.GetLanguageNameInUi);
         FillLanguages(secondBox, Localization.GetLanguageNameInUi);
+        // Labels in another language take other room: lay the table out anew and fit the window to it.
+        PerformLayout();
+        ClientSize = new Size(table.Width + 24, table.Height + 24);
     }
 
     private void SaveAndApply()

@@ -120,6 +120,8 @@ public class AppTests
         Assert.EndsWith("\" --silent", (string)run!.GetValue("SideTranslate"));
         Assert.Equal("Side Translate — 設定", app.Ui(() => window.Text));
         Assert.Equal("UI 言語", app.Ui(() => Control<Label>("uiLanguageLabel").Text));
+        var save = Control<Button>("saveButton");
+        Assert.True(app.Ui(() => window.ClientRectangle.Contains(window.RectangleToClient(save.RectangleToScreen(save.ClientRectangle)))));
         Assert.True(Theme.IsDark);
 
         app.Ui(() =>
