@@ -7,11 +7,12 @@
  * - The low-level mouse hook is fed from the X server's raw button events (XInput2) for the
  *   whole screen, with the pointer position queried at that moment.
  * - keybd_event sends keys through XTest to the focused X window.
- * - DC and layered-window calls succeed without drawing.
+ * - DC and layered-window calls succeed without drawing; SendMessage runs the size drag alone.
  * - mciSendString "plays" a WAV file for the length its header gives, and prints a line per file.
  */
 #include <X11/Xlib.h>
 #include <X11/XKBlib.h>
+#include <X11/Xutil.h>
 #include <X11/extensions/XInput2.h>
 #include <X11/extensions/XTest.h>
 #include <X11/keysym.h>
@@ -226,9 +227,59 @@ void *SelectObject(void *dc, void *object) { (void)dc; (void)object; return (voi
 int DeleteObject(void *object) { (void)object; return 1; }
 int DeleteDC(void *dc) { (void)dc; return 1; }
 int ReleaseCapture(void) { return 1; }
+
+/* WM_NCLBUTTONDOWN with HTBOTTOMRIGHT is Windows' size drag: it returns when button 1 is let go,
+   the window's size having followed the pointer. Mono's handle is the client X window; its parent
+   is the toplevel, whose resize Mono turns into ResizeBegin, Resize and ResizeEnd. */
 intptr_t SendMessageA(void *window, int message, int wparam, int lparam)
 {
-    (void)window; (void)message; (void)wparam; (void)lparam;
+    (void)lparam;
+    static Display *display;
+    if (message != 0x00A1 || wparam != 17 || (!display && !(display = XOpenDisplay(NULL))))
+    {
+        return 0;
+    }
+
+    Window root, toplevel, *children, child;
+    unsigned int count, buttons;
+    if (!XQueryTree(display, (Window)(uintptr_t)window, &root, &toplevel, &children, &count))
+    {
+        return 0;
+    }
+
+    if (children)
+    {
+        XFree(children);
+    }
+
+    XWindowAttributes start;
+    XSizeHints hints;
+    long supplied;
+    int x0, y0, x, y, wx, wy, min_width = 1, min_height = 1;
+    XGetWindowAttributes(display, toplevel, &start);
+    if (XGetWMNormalHints(display, toplevel, &hints, &supplied) && (hints.flags & PMinSize))
+    {
+        min_width = hints.min_width;
+        min_height = hints.min_height;
+    }
+
+    XQueryPointer(display, root, &root, &child, &x0, &y0, &wx, &wy, &buttons);
+    int width = start.width, height = start.height;
+    while (XQueryPointer(display, root, &root, &child, &x, &y, &wx, &wy, &buttons) && (buttons & Button1Mask))
+    {
+        int w = start.width + x - x0, h = start.height + y - y0;
+        w = w < min_width ? min_width : w;
+        h = h < min_height ? min_height : h;
+        if (w != width || h != height)
+        {
+            XResizeWindow(display, toplevel, width = w, height = h);
+            XFlush(display);
+        }
+
+        struct timespec pause = { 0, 10 * 1000 * 1000 };
+        nanosleep(&pause, NULL);
+    }
+
     return 0;
 }
 

@@ -51,7 +51,7 @@ public class AppTests
     }
 
     [Fact]
-    public void The_popup_copies_stars_speaks_scrolls_and_closes_on_a_click_outside()
+    public void The_popup_copies_stars_speaks_scrolls_resizes_and_closes_on_a_click_outside()
     {
         using var google = new FakeGoogle(_ => FakeGoogle.Wav(4));
         var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
@@ -84,6 +84,13 @@ public class AppTests
         RunningApp.Xdotool("click 5");
         Assert.True(app.Ui(() => RunningApp.Private<int>(popup, "scrollOffset")) > 0);
         Assert.True(app.Ui(() => popup.Visible));
+
+        var grip = At("resizeGripRect");
+        var before = app.Ui(() => popup.ClientSize);
+        RunningApp.Xdotool($"mousemove {grip.X} {grip.Y} mousedown 1 sleep 0.3 mousemove {grip.X + 60} {grip.Y + 40} sleep 0.3 mouseup 1");
+        app.WaitForUi(() => AppSettings.Current.PopupHeight > 0);
+        Assert.Equal(new Size(before.Width + 60, before.Height + 40), app.Ui(() => popup.ClientSize));
+        Assert.Equal(app.Ui(() => popup.ClientSize), new Size(AppSettings.Current.PopupWidth, AppSettings.Current.PopupHeight));
         RunningApp.ClickAt(new Point(1200, 750));
         app.WaitForUi(() => popup.IsDisposed);
     }
