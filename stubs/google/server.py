@@ -40,10 +40,12 @@ def unknown_words(translation):
 
 
 def detect(text):
-    """The source language is the one whose direction leaves fewer unknown words."""
-    english = unknown_words(translate(text, "eng-spa"))
-    spanish = unknown_words(translate(text, "spa-eng"))
-    return "es" if spanish < english else "en"
+    """The source language is the one whose direction leaves fewer unknown words, with that translation."""
+    from_english = translate(text, "eng-spa")
+    from_spanish = translate(text, "spa-eng")
+    if unknown_words(from_spanish) < unknown_words(from_english):
+        return "es", from_spanish
+    return "en", from_english
 
 
 def dictionary(word, pair):
@@ -66,11 +68,12 @@ def dictionary(word, pair):
 
 
 def translation_answer(text, target):
-    source = detect(text)
+    source, translation = detect(text)
     if source == target:
         trans = text
     elif (source, target) in PAIRS:
-        trans = re.sub(r"(?:^|(?<=\s))[*#@]", "", translate(text, PAIRS[source, target]))
+        # The only pair from the detected language is the direction detect has already run.
+        trans = re.sub(r"(?:^|(?<=\s))[*#@]", "", translation)
     else:
         return None
     answer = {"sentences": [{"trans": trans, "orig": text}], "src": source}
