@@ -658,7 +658,7 @@ internal sealed class PopupForm : Form
         // Scrollbar sits inside the right padding, spanning only the visible content band.
         if (isScrollable)
         {
-            var trackX = ClientSize.Width - PaddingPx - 5;
+            var trackX = ClientSize.Width - (PaddingPx + 5) / 2;
             var trackRect = new Rectangle(trackX, contentTopY + 4, 5, visibleContentHeight - 8);
             using (var track = new SolidBrush(Theme.ScrollTrack))
             {
@@ -931,7 +931,9 @@ internal sealed class PopupForm : Form
         }
         catch
         {
-            // Clipboard can be temporarily busy if another app is rendering formats.
+            // Clipboard can be temporarily busy if another app is rendering formats. Nothing was
+            // copied then, so no success flash.
+            return;
         }
 
         justCopied = true;
