@@ -1,14 +1,3 @@
-using System.Drawing;
-using System.Drawing.Drawing2D;
-using System.Net.WebSockets;
-using System.Runtime.InteropServices;
-using System.Runtime.Versioning;
-using System.Text.Json;
-using System.Text.Json.Serialization;
-using System.Threading.Channels;
-using Microsoft.Win32;
-using Svg;
-
 namespace SideTranslate;
 
 internal sealed class TranslateIconForm : Form
