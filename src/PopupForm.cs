@@ -331,12 +331,12 @@ internal sealed class PopupForm : Form
             var fittedWidth = Math.Max(widthFloor, naturalContent + PaddingPx * 2);
             // Cap by the popup settings width so very long content still wraps instead of
             // forcing the window off the work area.
-            var settingsFloor = Math.Max(widthFloor, AppSettings.Current.PopupWidth);
+            var settingsCap = Math.Max(widthFloor, AppSettings.Current.PopupWidth);
             // The fitted width is the natural width of the text, capped at the saved width. So
             // short text gives a narrow popup and long text wraps at the saved width. For example,
             // with content 200 px, padding 36 and a saved width of 500, the width is max(floor,
             // 236) capped at 500. If the floor is 320, the result is 320.
-            currentPopupWidth = Math.Min(fittedWidth, settingsFloor);
+            currentPopupWidth = Math.Min(fittedWidth, settingsCap);
         }
 
         var popupWidth = Math.Max(widthFloor, currentPopupWidth);
@@ -629,19 +629,16 @@ internal sealed class PopupForm : Form
 
         if (!speakerSrcRect.IsEmpty)
         {
-            var sourceColor = Theme.IsDark
-                ? Color.FromArgb(80, 80, 80)
-                : Color.FromArgb(195, 195, 195);
-            var targetColor = Theme.IsDark
+            var disabledColor = Theme.IsDark
                 ? Color.FromArgb(80, 80, 80)
                 : Color.FromArgb(195, 195, 195);
             var canPlaySource = !string.IsNullOrEmpty(sourceLang) && !string.IsNullOrWhiteSpace(sourceText);
             var canPlayTarget = !string.IsNullOrEmpty(targetLang);
 
-            var srcColor = !canPlaySource ? sourceColor
+            var srcColor = !canPlaySource ? disabledColor
                 : playing == SpeakerState.Source ? accent
                 : iconColor;
-            var tgtColor = !canPlayTarget ? targetColor
+            var tgtColor = !canPlayTarget ? disabledColor
                 : playing == SpeakerState.Target ? accent
                 : iconColor;
             DrawSpeakerIcon(g, speakerSrcRect, srcColor, playing == SpeakerState.Source);
@@ -658,8 +655,8 @@ internal sealed class PopupForm : Form
         // Scrollbar sits inside the right padding, spanning only the visible content band.
         if (isScrollable)
         {
-            var trackX = ClientSize.Width - (PaddingPx + 5) / 2;
-            var trackRect = new Rectangle(trackX, contentTopY + 4, 5, visibleContentHeight - 8);
+            var trackX = ClientSize.Width - (PaddingPx + ScrollbarWidth) / 2;
+            var trackRect = new Rectangle(trackX, contentTopY + 4, ScrollbarWidth, visibleContentHeight - 8);
             using (var track = new SolidBrush(Theme.ScrollTrack))
             {
                 g.FillRectangle(track, trackRect);
@@ -671,11 +668,11 @@ internal sealed class PopupForm : Form
             // The thumb is at least 24 px tall so it stays visible with very long content. Its top
             // moves in proportion to scrollOffset over the track that remains.
             var thumbHeight = Math.Max(24, (int)(trackRect.Height * visibleRatio));
-            var maxThumb = totalContentHeight - visibleContentHeight;
-            var thumbY = maxThumb > 0
-                ? trackRect.Y + (int)((float)scrollOffset / maxThumb * (trackRect.Height - thumbHeight))
+            var maxOffset = totalContentHeight - visibleContentHeight;
+            var thumbY = maxOffset > 0
+                ? trackRect.Y + (int)((float)scrollOffset / maxOffset * (trackRect.Height - thumbHeight))
                 : trackRect.Y;
-            var thumbRect = new Rectangle(trackX, thumbY, 5, thumbHeight);
+            var thumbRect = new Rectangle(trackX, thumbY, ScrollbarWidth, thumbHeight);
             using (var thumb = new SolidBrush(Theme.ScrollThumb))
             {
                 g.FillRectangle(thumb, thumbRect);
@@ -1034,7 +1031,7 @@ internal sealed class PopupForm : Form
         // activates still close on an outside click and take wheel input. The delegate is kept in
         // a field so it stays alive as long as the hook.
         mouseHookHandle = NativeMethods.SetWindowsHookEx(
-            14, // WH_MOUSE_LL
+            NativeMethods.WH_MOUSE_LL,
             mouseProc,
             NativeMethods.GetModuleHandle(null),
             0);
@@ -1171,13 +1168,12 @@ internal sealed class PopupForm : Form
         if (nCode >= 0)
         {
             var message = wParam.ToInt32();
-            // Only button presses dismiss the popup. Mouse moves are not included, despite the
-            // variable's name.
-            var isClickOrMove = message == 0x0201 // WM_LBUTTONDOWN
-                                || message == 0x0204 // WM_RBUTTONDOWN
-                                || message == 0x0207; // WM_MBUTTONDOWN
+            // Only button presses dismiss the popup.
+            var isButtonDown = message == 0x0201 // WM_LBUTTONDOWN
+                               || message == 0x0204 // WM_RBUTTONDOWN
+                               || message == 0x0207; // WM_MBUTTONDOWN
 
-            if (isClickOrMove)
+            if (isButtonDown)
             {
                 var info = Marshal.PtrToStructure<NativeMethods.MouseHookStruct>(lParam);
                 var point = new Point(info.Point.X, info.Point.Y);
