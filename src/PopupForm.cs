@@ -1,3 +1,5 @@
+using System.Drawing.Drawing2D;
+using System.Drawing.Text;
 using System.Runtime.InteropServices;
 
 namespace SideTranslate;
@@ -569,7 +571,7 @@ internal sealed class PopupForm : Form
         base.OnPaint(e);
         var g = e.Graphics;
         g.Clear(Theme.PopupBackground);
-        g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;
+        g.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
         var iconColor = Theme.PopupTextSubtle;
         var accent = Theme.PopupAccent;
         var successColor = Theme.PopupSuccess;
@@ -681,8 +683,8 @@ internal sealed class PopupForm : Form
 
         // Three small diagonal lines hinting at a drag-to-resize grip in the bottom-right corner.
         var prevSmooth = g.SmoothingMode;
-        g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-        using (var gripPen = new Pen(Theme.ResizeGrip, 1.4f) { StartCap = System.Drawing.Drawing2D.LineCap.Round, EndCap = System.Drawing.Drawing2D.LineCap.Round })
+        g.SmoothingMode = SmoothingMode.AntiAlias;
+        using (var gripPen = new Pen(Theme.ResizeGrip, 1.4f) { StartCap = LineCap.Round, EndCap = LineCap.Round })
         {
             var gx = resizeGripRect.Right - 2;
             var gy = resizeGripRect.Bottom - 2;
@@ -897,7 +899,7 @@ internal sealed class PopupForm : Form
         catch (Exception ex)
         {
             OnPlaybackEnded();
-            System.Windows.Forms.MessageBox.Show("Google 語音失敗：" + ex.Message, "Side Translate", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+            MessageBox.Show("Google 語音失敗：" + ex.Message, "Side Translate", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
     }
 
@@ -981,12 +983,12 @@ internal sealed class PopupForm : Form
         }
         catch (Exception ex)
         {
-            System.Windows.Forms.MessageBox.Show(
+            MessageBox.Show(
                 this,
                 (isInVocabulary ? "移除單字失敗：" : "儲存單字失敗：") + ex.Message,
                 "Side Translate",
-                System.Windows.Forms.MessageBoxButtons.OK,
-                System.Windows.Forms.MessageBoxIcon.Warning);
+                MessageBoxButtons.OK,
+                MessageBoxIcon.Warning);
         }
     }
 
@@ -1042,7 +1044,7 @@ internal sealed class PopupForm : Form
     private void DrawCopyIcon(Graphics g, Rectangle r, Color color)
     {
         var prevSmooth = g.SmoothingMode;
-        g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+        g.SmoothingMode = SmoothingMode.AntiAlias;
         using var pen = new Pen(color, 2f);
         // The glyph is drawn on a 22-unit design grid scaled to the cell width. So the icon tracks
         // iconSize.
@@ -1065,8 +1067,8 @@ internal sealed class PopupForm : Form
     private static void DrawArrowIcon(Graphics g, Rectangle r, Color color)
     {
         var prevSmooth = g.SmoothingMode;
-        g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-        using var pen = new Pen(color, 1f) { StartCap = System.Drawing.Drawing2D.LineCap.Round, EndCap = System.Drawing.Drawing2D.LineCap.Round };
+        g.SmoothingMode = SmoothingMode.AntiAlias;
+        using var pen = new Pen(color, 1f) { StartCap = LineCap.Round, EndCap = LineCap.Round };
         var midY = r.Top + (r.Height / 2f);
         var endInset = Math.Max(1.5f, r.Width * 0.14f);
         var startX = r.Left + endInset;
@@ -1084,7 +1086,7 @@ internal sealed class PopupForm : Form
     private static void DrawStarIcon(Graphics g, Rectangle r, Color color, bool filled)
     {
         var prevSmooth = g.SmoothingMode;
-        g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+        g.SmoothingMode = SmoothingMode.AntiAlias;
         var cx = r.X + (r.Width / 2f);
         var cy = r.Y + (r.Height / 2f);
         // Pull the whole star a touch up so the optical center matches the cell center.
@@ -1111,7 +1113,7 @@ internal sealed class PopupForm : Form
         }
         else
         {
-            using var pen = new Pen(color, 1.6f) { LineJoin = System.Drawing.Drawing2D.LineJoin.Round };
+            using var pen = new Pen(color, 1.6f) { LineJoin = LineJoin.Round };
             g.DrawPolygon(pen, points);
         }
 
@@ -1121,8 +1123,8 @@ internal sealed class PopupForm : Form
     private static void DrawCloseIcon(Graphics g, Rectangle r, Color color)
     {
         var prevSmooth = g.SmoothingMode;
-        g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-        using var pen = new Pen(color, 2f) { StartCap = System.Drawing.Drawing2D.LineCap.Round, EndCap = System.Drawing.Drawing2D.LineCap.Round };
+        g.SmoothingMode = SmoothingMode.AntiAlias;
+        using var pen = new Pen(color, 2f) { StartCap = LineCap.Round, EndCap = LineCap.Round };
         var inset = (int)Math.Round(r.Width * 0.25);
         g.DrawLine(pen, r.Left + inset, r.Top + inset, r.Right - inset, r.Bottom - inset);
         g.DrawLine(pen, r.Left + inset, r.Bottom - inset, r.Right - inset, r.Top + inset);
@@ -1133,9 +1135,9 @@ internal sealed class PopupForm : Form
     private static void DrawSpeakerIcon(Graphics g, Rectangle r, Color color, bool active)
     {
         var prevSmooth = g.SmoothingMode;
-        g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+        g.SmoothingMode = SmoothingMode.AntiAlias;
         using var brush = new SolidBrush(color);
-        using var pen = new Pen(color, 1.8f) { StartCap = System.Drawing.Drawing2D.LineCap.Round, EndCap = System.Drawing.Drawing2D.LineCap.Round };
+        using var pen = new Pen(color, 1.8f) { StartCap = LineCap.Round, EndCap = LineCap.Round };
 
         var scale = r.Width / 22f;
         float Sx(float v) => r.X + v * scale;

@@ -1,3 +1,5 @@
+using System.Diagnostics;
+
 namespace SideTranslate;
 
 internal static class Program
@@ -82,7 +84,7 @@ internal static class Program
         {
             try
             {
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo
+                Process.Start(new ProcessStartInfo
                 {
                     FileName = ElevationHelper.GetExePath(),
                     UseShellExecute = true,
@@ -97,7 +99,7 @@ internal static class Program
             {
                 // Launching through explorer gives the new process explorer's unelevated token
                 // rather than this process's admin rights.
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo
+                Process.Start(new ProcessStartInfo
                 {
                     FileName = "explorer.exe",
                     Arguments = "\"" + ElevationHelper.GetExePath() + "\"",
